@@ -1,0 +1,11 @@
+using System;
+using System.Runtime.InteropServices;
+
+namespace MergeDgn2
+{
+    class MdlAPI
+    {
+        [DllImport("mdlbltin.lib", EntryPoint = "mdlOutput_messageCenter ")]
+        public static extern int mdlOutput_messageCenter(int messagePriority, string pBriefMessage, String pDetailedMessage, int openAlertBox);
+    }
+}
