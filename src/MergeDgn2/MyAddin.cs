@@ -203,14 +203,14 @@ namespace MergeDgn2
                         { continue; }
                         CopyElementToCurDgnFile(files[j]);
                         desc = string.Format("Merging \"{0}\" finished!", files[j]);
-                        MsApp.MessageCenter.AddMessage(desc, desc, Bentley.Interop.MicroStationDGN.MsdMessageCenterPriority.Info, false);
+                        MsApp.MessageCenter.AddMessage(desc, desc, Bentley.Interop.MicroStationDGN.MsdMessageCenterPriority.msdMessageCenterPriorityInfo, false);
 
                     }
                 }
                 // This status bar message appears once after all folders are processed, even if no
                 // file was merged.
                 desc = "Merging finished!";
-                MsApp.MessageCenter.ShowTempMessage(Bentley.Interop.MicroStationDGN.MsdStatusBarArea.Left
+                MsApp.MessageCenter.ShowTempMessage(Bentley.Interop.MicroStationDGN.MsdStatusBarArea.msdStatusBarAreaLeft
                     , desc, desc);
             }
         }

@@ -1,0 +1,26 @@
+using System.IO;
+using System.Linq;
+using Xunit;
+
+namespace MergeDgn2.Tests
+{
+    public class MergeTests
+    {
+        [Fact]
+        public void CopyElementBetweenDgnFile_copies_graphical_elements_into_a_closed_file_or_the_active_one()
+        {
+            string source = Stand.Make("copy/source.dgn", "line 1", "# level table", "arc 2");
+            string dest = Stand.Make("copy/dest.dgn", "dest 1");
+
+            MergeDgnForm.CopyElementBetweenDgnFile(source, dest);
+            Assert.Equal(new[] { "dest 1", "line 1", "arc 2" }, File.ReadAllLines(dest));
+
+            int activeCount = File.ReadAllLines(Stand.Active).Length;
+            MergeDgnForm.CopyElementBetweenDgnFile(source, Stand.Active);
+            Assert.Equal(new[] { "line 1", "arc 2" }, File.ReadAllLines(Stand.Active).Skip(activeCount));
+
+            MergeDgnForm.CopyElementBetweenDgnFile(dest, dest);
+            Assert.Equal(3, File.ReadAllLines(dest).Length);
+        }
+    }
+}
