@@ -25,6 +25,11 @@ namespace MergeDgn2.Tests
             Utilities.ComApp = new Bentley.Interop.MicroStationDGN.Application(Active);
         }
 
+        // Called first by each test class, so that the host's part is set before the add-in is touched.
+        public static void Start()
+        {
+        }
+
         // Writes a design file of the stand-in's text format under Dir and returns its full path.
         public static string Make(string name, params string[] elements)
         {
