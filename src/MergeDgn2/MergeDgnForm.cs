@@ -114,6 +114,8 @@ namespace MergeDgn2
         public MergeDgnForm()
         {
             InitializeComponent();
+            //under Mono a binding context created later rebinds the grid and moves the current cell to the first row
+            BindingContext = new BindingContext();
             dgvColumnWidth1 = Path.Width;
             dgvColumnWidth2 = DestinationDgnFile.Width;
             //remove the original close button("frmacc" cdk dotnetsample for reference).
@@ -161,22 +163,22 @@ namespace MergeDgn2
                     {
                     }
                     readPathSelTxt.Close();
+                }
 
-                    //Add the last userSelected file names's all items to combox's items
-                    for (int i = 0; i < listDgvComboxCellItem.Count; i++)
-                    {
-                        DestinationDgnFile.Items.Add(listDgvComboxCellItem[i]);
-                    }
+                //Add the last userSelected file names's all items to combox's items
+                for (int i = 0; i < listDgvComboxCellItem.Count; i++)
+                {
+                    DestinationDgnFile.Items.Add(listDgvComboxCellItem[i]);
+                }
 
-                    //last time user selected path and the corresponding file names(last time user didn't closed this form)
-                    for (int i = 0; i < pathList.Count; i++)
-                    {
-                        dgv_pathDestDgnFile.Rows.Add();
-                        dgv_pathDestDgnFile.Rows[i].Cells[0].Value = pathList[i];
-                        dgv_pathDestDgnFile.Rows[i].Cells[1].Value = destlinkdgnfileList[i];
-                        //Every line of the combox's serial number
-                        listComboboxPreSelIndex.Add(listDgvComboxCellItem.IndexOf(destlinkdgnfileList[i]));
-                    }
+                //last time user selected path and the corresponding file names(last time user didn't closed this form)
+                for (int i = 0; i < pathList.Count; i++)
+                {
+                    dgv_pathDestDgnFile.Rows.Add();
+                    dgv_pathDestDgnFile.Rows[i].Cells[0].Value = pathList[i];
+                    dgv_pathDestDgnFile.Rows[i].Cells[1].Value = destlinkdgnfileList[i];
+                    //Every line of the combox's serial number
+                    listComboboxPreSelIndex.Add(listDgvComboxCellItem.IndexOf(destlinkdgnfileList[i]));
                 }
             }
         }
@@ -250,6 +252,9 @@ namespace MergeDgn2
         {
             X = this.Width;
             Y = this.Height;
+            //the form is at its recorded size now; a resize before load left the ratios unusable
+            newx = 1;
+            newy = 1;
             setTag(this);
         }
                
@@ -622,6 +627,8 @@ namespace MergeDgn2
         {
             ComboBox combox = sender as ComboBox;
             combox.Leave += new EventHandler(combox_Leave);
+            //a combination found by an earlier check must not count for this one
+            ifCombinationExist = false;
             string selectedDestDgnFileName = combox.SelectedItem.ToString();
             //The item "..." had been selected, popup a browse window for file selection.
             if (selectedDestDgnFileName == "...")
@@ -684,6 +691,8 @@ namespace MergeDgn2
                     else
                     {
                         int plusIndex = 0;
+                        //detached first: under Mono adding to the column's items also refills this combobox
+                        combox.SelectedIndexChanged -= new EventHandler(this.ComboBox_SelectedIndexChanged);
                         if (!listDgvComboxCellItem.Contains(selectedDestDgnFileName))
                         {
                             //index (before "...") of the item to be added into combox's item
@@ -697,7 +706,6 @@ namespace MergeDgn2
                         {
                             plusIndex = listDgvComboxCellItem.IndexOf(selectedDestDgnFileName);
                         }
-                        combox.SelectedIndexChanged -= new EventHandler(this.ComboBox_SelectedIndexChanged);
                         combox.SelectedIndex = plusIndex;
                         combox.SelectedIndexChanged += new EventHandler(this.ComboBox_SelectedIndexChanged);
                     }

@@ -45,30 +45,35 @@ namespace MergeDgn2.Tests
         }
 
         // Runs the action and answers the modal dialogs it opens, in order, the way a user would: a
-        // timer on the UI thread finds each new dialog window and acts on it. Returns each message
-        // box's text.
+        // timer on the UI thread finds each new dialog window and acts on it; one more dialog is
+        // cancelled and fails the test. Returns each message box's text.
         public static List<string> Answer(Action action, params Action<Form>[] answers)
         {
             var texts = new List<string>();
             var queue = new Queue<Action<Form>>(answers);
+            var unexpected = DialogResult.None;
             var handled = Application.OpenForms.Cast<Form>().ToList();
             using (var timer = new Timer { Interval = 100 })
             {
                 timer.Tick += (s, e) =>
                 {
                     Form dialog = Application.OpenForms.Cast<Form>().FirstOrDefault(f => f.Visible && !handled.Contains(f));
-                    if (dialog == null || queue.Count == 0)
+                    if (dialog == null)
                         return;
                     handled.Add(dialog);
                     FieldInfo text = dialog.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic);
                     if (text != null)
                         texts.Add((string)text.GetValue(dialog));
-                    queue.Dequeue()(dialog);
+                    if (queue.Count > 0)
+                        queue.Dequeue()(dialog);
+                    else
+                        unexpected = dialog.DialogResult = DialogResult.Cancel;
                 };
                 timer.Start();
                 action();
             }
             Assert.Empty(queue);
+            Assert.Equal(DialogResult.None, unexpected);
             return texts;
         }
 
@@ -78,13 +83,12 @@ namespace MergeDgn2.Tests
                 .First(b => b.Text.Replace("&", "") == button).PerformClick();
         }
 
-        // Picks a folder in the folder browser's tree, then OK.
+        // Picks a folder in the folder browser, then OK.
         public static Action<Form> ChooseFolder(string path)
         {
             return dialog =>
             {
-                object tree = Field(Field(dialog, "owner"), "folderBrowserTreeView");
-                tree.GetType().GetProperty("SelectedPath", BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic).SetValue(tree, path);
+                ((FolderBrowserDialog)Field(dialog, "owner")).SelectedPath = path;
                 Click("OK")(dialog);
             };
         }
