@@ -99,6 +99,11 @@ namespace MergeDgn2
                     {
                         parentDirectInTxt = "C:\\";
                     }
+                    else
+                    {
+                        //the browse window starts in the folder of that file
+                        parentDirectInTxt = System.IO.Path.GetDirectoryName(parentDirectInTxt);
+                    }
                     readInitialOpenTxt.Close();
                 }
                 return parentDirectInTxt;

@@ -68,16 +68,20 @@ namespace MergeDgn2.Tests
         }
 
         [Fact]
-        public void Add_a_path_and_dest_file_adds_a_row_and_cancelling_the_file_leaves_dots()
+        public void Add_a_path_and_dest_file_adds_a_row_browsing_from_the_last_files_folder_and_cancelling_the_file_leaves_dots()
         {
             Open();
-            Stand.Answer(() => Click("btn_AddPath"), Stand.ChooseFolder(folderA), Stand.Click("Cancel"));
+            string lastFile = System.IO.Path.Combine(Stand.Dir, "MSTN_MergeDgn_UserOpenPath.txt");
+            File.WriteAllLines(lastFile, new[] { destY });
+            string start = null;
+            Stand.Answer(() => Click("btn_AddPath"), Stand.ChooseFolder(folderA), dialog => { start = Stand.StartFolder(dialog); Stand.Click("Cancel")(dialog); });
+            Assert.Equal(System.IO.Path.GetDirectoryName(destY), start);
             Assert.Equal(new[] { folderA + ",..." }, Rows());
 
             Stand.Answer(() => Click("btn_AddPath"), Stand.ChooseFolder(folderA), Stand.ChooseFile(destX));
             Assert.Equal(new[] { folderA + ",...", folderA + "," + destX }, Rows());
             Assert.Equal(new[] { destX, "..." }, Items());
-            Assert.Equal(destX, File.ReadAllLines(System.IO.Path.Combine(Stand.Dir, "MSTN_MergeDgn_UserOpenPath.txt"))[0]);
+            Assert.Equal(destX, File.ReadAllLines(lastFile)[0]);
         }
 
         [Fact]

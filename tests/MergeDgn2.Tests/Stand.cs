@@ -103,6 +103,12 @@ namespace MergeDgn2.Tests
             };
         }
 
+        // The folder the file browser starts in.
+        public static string StartFolder(Form dialog)
+        {
+            return ((FileDialog)Field(dialog, "owner")).InitialDirectory;
+        }
+
         private static object Field(object target, string name)
         {
             for (Type type = target.GetType(); ; type = type.BaseType)
