@@ -631,6 +631,8 @@ namespace MergeDgn2
         public void ComboBox_SelectedIndexChanged(object sender, EventArgs e)
         {
             ComboBox combox = sender as ComboBox;
+            //the line being edited: a combination found below moves the current cell to another line
+            int editLineIndex = dgv_pathDestDgnFile.CurrentRow.Index;
             combox.Leave += new EventHandler(combox_Leave);
             //a combination found by an earlier check must not count for this one
             ifCombinationExist = false;
@@ -763,7 +765,7 @@ namespace MergeDgn2
                 }
 
             }
-            listComboboxPreSelIndex[dgv_pathDestDgnFile.CurrentRow.Index] = combox.SelectedIndex;
+            listComboboxPreSelIndex[editLineIndex] = combox.SelectedIndex;
         }
 
         /**************************************************************

@@ -111,11 +111,14 @@ namespace MergeDgn2.Tests
         }
 
         [Fact]
-        public void Choosing_a_listed_pair_in_the_combobox_warns_and_leaves_dots()
+        public void Choosing_a_listed_pair_in_the_combobox_warns_and_leaves_dots_keeping_the_other_lines_choice()
         {
             Open("A," + destX, "A," + destY);
             var texts = Stand.Answer(() => Choose(1, destX), Stand.Click("OK"));
             Assert.Equal(new[] { Warning }, texts);
+
+            Stand.Answer(() => Choose(0, "..."), Stand.Click("Cancel"));
+            grid.CurrentCell = grid.Rows[1].Cells[0];
             Assert.Equal(new[] { "A," + destX, "A,..." }, Rows());
         }
 
