@@ -421,8 +421,11 @@ namespace MergeDgn2
                 //all dgn files need to be  copy to target files in the dgv
                 for (int dgnFileIndex = 0; dgnFileIndex < dngFileArr.Length; dgnFileIndex++)
                 {
-                    //copy all elements to target files
-                    CopyElementBetweenDgnFile(dngFileArr[dgnFileIndex], targetFilesstr);
+                    //copy all elements to target files; a failure has been shown already
+                    if (!CopyElementBetweenDgnFile(dngFileArr[dgnFileIndex], targetFilesstr))
+                    {
+                        continue;
+                    }
                     mes = string.Format("Merging \"{0}\" to \"{1}\" finished!", dngFileArr[dgnFileIndex], targetFilesstr);
                     MsApp.MessageCenter.AddMessage(mes, mes, MsdMessageCenterPriority.msdMessageCenterPriorityInfo, false);
                 }
@@ -435,20 +438,21 @@ namespace MergeDgn2
          * 方法名： CopyElementBetweenDgnFile
          * 功    能：Copy all elements between two dgn files.
          * 参    数：sourceFileName, destFileName.
-         * 返 回 值：无
+         * 返 回 值：false when an error was shown
         ***************************************************************/
-        public static void CopyElementBetweenDgnFile(String sourceFileFullName, String destFileFullName)
+        public static bool CopyElementBetweenDgnFile(String sourceFileFullName, String destFileFullName)
         {
             string sourcefileStr = sourceFileFullName.ToLower();
             string destfileStr = destFileFullName.ToLower();
             if (sourcefileStr == destfileStr)
             {
-                return;
+                return true;
             }
+            bool merged = true;
             if (destfileStr == MsApp.ActiveDesignFile.FullName.ToLower())
             {
                 //Copy other file's content to active file.
-                CopyElementToCurDgnFile(sourceFileFullName);
+                merged = CopyElementToCurDgnFile(sourceFileFullName);
             }
             else
             {
@@ -476,6 +480,7 @@ namespace MergeDgn2
                             catch (Exception ex)
                             {
                                 MessageBox.Show(ex.ToString());
+                                merged = false;
                                 continue;
                             }
                         }
@@ -483,6 +488,8 @@ namespace MergeDgn2
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show(ex.ToString());
+                    merged = false;
                 }
                 //close file and save they
                 try
@@ -493,26 +500,37 @@ namespace MergeDgn2
                     }
                     if (destDgnFile != null)
                     {
-                        destDgnFile.Save();
-                        destDgnFile.Close();
+                        try
+                        {
+                            destDgnFile.Save();
+                        }
+                        finally
+                        {
+                            destDgnFile.Close();
+                        }
                     }
                 }
                 catch (Exception ex)
                 {
+                    MessageBox.Show(ex.ToString());
+                    merged = false;
                 }
             }
+            return merged;
         }
         /**************************************************************
          * 方法名： CopyElementToCurDgnFile
          * 功    能：Copy one dgn all elements to active dgn file.
          * 参    数：sourceFileName.
-         * 返 回 值：无
+         * 返 回 值：false when an error was shown
         ***************************************************************/
-        public static void CopyElementToCurDgnFile(String sourceFileFullName)
+        public static bool CopyElementToCurDgnFile(String sourceFileFullName)
         {
-            DesignFile sourceDgnFileApp = MsApp.OpenDesignFileForProgram(sourceFileFullName, false);
+            bool merged = true;
+            DesignFile sourceDgnFileApp = null;
             try
             {
+                sourceDgnFileApp = MsApp.OpenDesignFileForProgram(sourceFileFullName, false);
                 ElementScanCriteria sourceElemScanCriteria = new ElementScanCriteriaClass();
                 ElementEnumerator sourceElements = sourceDgnFileApp.DefaultModelReference.GraphicalElementCache.Scan(sourceElemScanCriteria);
                 Element[] sourceElementArr = sourceElements.BuildArrayFromContents();
@@ -520,12 +538,22 @@ namespace MergeDgn2
                 {
                     if (sourceElementArr[sourceElementIndex].IsGraphical)
                     {
-                        MsApp.ActiveModelReference.CopyElement(sourceElementArr[sourceElementIndex], null);
+                        try
+                        {
+                            MsApp.ActiveModelReference.CopyElement(sourceElementArr[sourceElementIndex], null);
+                        }
+                        catch (Exception ex)
+                        {
+                            MessageBox.Show(ex.ToString());
+                            merged = false;
+                        }
                     }
                 }
             }
             catch (Exception ex)
             {
+                MessageBox.Show(ex.ToString());
+                merged = false;
             }
             //close file
             try
@@ -538,7 +566,7 @@ namespace MergeDgn2
             catch (Exception ex)
             {
             }
-
+            return merged;
         }
         /**************************************************************
          * 方法名： btn_Close_Click

@@ -46,6 +46,9 @@ namespace Bentley.Interop.MicroStationDGN
 
         public void Save()
         {
+            // as on Windows, a file marked read-only is not written, whoever runs the host
+            if ((File.GetAttributes(FullName) & FileAttributes.ReadOnly) != 0)
+                throw new UnauthorizedAccessException("Access to the path \"" + FullName + "\" is denied.");
             File.WriteAllLines(FullName, DefaultModelReference.Elements.Select(element => element.Text));
         }
 
@@ -76,8 +79,18 @@ namespace Bentley.Interop.MicroStationDGN
 
         public void CopyElement(Element element, CopyContext context)
         {
-            Elements.Add(new Element(element.Text));
-            file.Changed();
+            Element copy = new Element(element.Text);
+            Elements.Add(copy);
+            try
+            {
+                file.Changed();
+            }
+            catch
+            {
+                // a copy that can't be written is not kept
+                Elements.Remove(copy);
+                throw;
+            }
         }
     }
 

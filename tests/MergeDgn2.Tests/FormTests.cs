@@ -166,6 +166,39 @@ namespace MergeDgn2.Tests
         }
 
         [Fact]
+        public void Merge_shows_a_file_it_cannot_open_save_or_copy_into_and_logs_no_finished_line_for_it()
+        {
+            string folderL = System.IO.Path.GetDirectoryName(Stand.Make("form/L/l1.dgn", "l1"));
+            Stand.Make("form/L/l2.dgn", "l2");
+            Open(folderL + "," + destX, folderA + "," + destY, folderL + "," + Stand.Active);
+            string active = File.ReadAllText(Stand.Active);
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            File.SetAttributes(destY, FileAttributes.ReadOnly);
+            File.SetAttributes(Stand.Active, FileAttributes.ReadOnly);
+            try
+            {
+                using (new FileStream(System.IO.Path.Combine(folderL, "l1.dgn"), FileMode.Open, FileAccess.Read, FileShare.None))
+                {
+                    Stand.Answer(() => Click("btn_Merge"), Stand.Click("Yes"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"));
+                }
+            }
+            finally
+            {
+                Console.SetOut(console);
+                File.SetAttributes(destY, FileAttributes.Normal);
+                File.SetAttributes(Stand.Active, FileAttributes.Normal);
+            }
+            Assert.Equal(new[] { "x", "l2" }, File.ReadAllLines(destX));
+            Assert.Equal(new[] { "y" }, File.ReadAllLines(destY));
+            Assert.Equal(active, File.ReadAllText(Stand.Active));
+            string[] finished = output.ToString().Split('\n').Where(line => line.Contains("finished!")).ToArray();
+            Assert.Equal(2, finished.Length);
+            Assert.Contains("l2.dgn\" to \"" + destX, finished[0]);
+        }
+
+        [Fact]
         public void Merge_answered_No_does_nothing()
         {
             Open(folderA + "," + destX);
