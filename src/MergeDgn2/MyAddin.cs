@@ -130,6 +130,7 @@ namespace MergeDgn2
         {
             foreach (Control con in cons.Controls)
             {
+                if (con.Tag == null) continue;
                 string[] mytag = con.Tag.ToString().Split(new char[] { ':' });
                 float a = Convert.ToSingle(mytag[0]) * newx;
                 con.Width = (int)a;
@@ -194,6 +195,9 @@ namespace MergeDgn2
                 for (int i = 0; i < lb_mergeFileFolder.Items.Count; i++)
                 {
                     string path = lb_mergeFileFolder.Items[i].ToString();
+                    // A saved folder that is gone is skipped.
+                    if (!System.IO.Directory.Exists(path))
+                    { continue; }
                     // Only files directly inside each folder are taken; subfolders are not
                     // searched.
                     string[] files = System.IO.Directory.GetFiles(path, "*.dgn");
