@@ -661,6 +661,7 @@ namespace MergeDgn2
             ComboBox combox = sender as ComboBox;
             //the line being edited: a combination found below moves the current cell to another line
             int editLineIndex = dgv_pathDestDgnFile.CurrentRow.Index;
+            combox.Leave -= new EventHandler(combox_Leave);
             combox.Leave += new EventHandler(combox_Leave);
             //a combination found by an earlier check must not count for this one
             ifCombinationExist = false;
