@@ -5,7 +5,7 @@ namespace MergeDgn2
 {
     class MdlAPI
     {
-        [DllImport("mdlbltin.lib", EntryPoint = "mdlOutput_messageCenter ")]
+        [DllImport("stdmdlbltin.dll", EntryPoint = "mdlOutput_messageCenter")]
         public static extern int mdlOutput_messageCenter(int messagePriority, string pBriefMessage, String pDetailedMessage, int openAlertBox);
     }
 }
