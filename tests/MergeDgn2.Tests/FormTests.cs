@@ -50,6 +50,23 @@ namespace MergeDgn2.Tests
             Stand.Find<Button>(form, button).PerformClick();
         }
 
+        // Clicks Merge, answers its dialogs and returns what the Message Center wrote.
+        private string Merge(params Action<Form>[] answers)
+        {
+            var output = new StringWriter();
+            TextWriter console = Console.Out;
+            Console.SetOut(output);
+            try
+            {
+                Stand.Answer(() => Click("btn_Merge"), answers);
+            }
+            finally
+            {
+                Console.SetOut(console);
+            }
+            return output.ToString();
+        }
+
         // Picks an item in a row's destination combobox.
         private void Choose(int row, string item)
         {
@@ -148,21 +165,11 @@ namespace MergeDgn2.Tests
             Stand.Make("form/B/notes.txt", "not a design file");
             int activeCount = File.ReadAllLines(Stand.Active).Length;
             Open(folderB + "," + destInB, folderA + "," + Stand.Active, "/no/such/folder," + destInB, folderB + ",/no/such.dgn");
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
-            try
-            {
-                Stand.Answer(() => Click("btn_Merge"), Stand.Click("Yes"));
-            }
-            finally
-            {
-                Console.SetOut(console);
-            }
+            string output = Merge(Stand.Click("Yes"));
             Assert.Equal(new[] { "dest", "b1", "b2" }, File.ReadAllLines(destInB));
             Assert.Equal(new[] { "a1" }, File.ReadAllLines(Stand.Active).Skip(activeCount));
-            Assert.Equal(4, output.ToString().Split('\n').Count(line => line.Contains("finished!")));
-            Assert.Contains("Merging finished!", output.ToString());
+            Assert.Equal(4, output.Split('\n').Count(line => line.Contains("finished!")));
+            Assert.Contains("Merging finished!", output);
         }
 
         [Fact]
@@ -172,28 +179,25 @@ namespace MergeDgn2.Tests
             Stand.Make("form/L/l2.dgn", "l2");
             Open(folderL + "," + destX, folderA + "," + destY, folderL + "," + Stand.Active);
             string active = File.ReadAllText(Stand.Active);
-            var output = new StringWriter();
-            TextWriter console = Console.Out;
-            Console.SetOut(output);
+            string output;
             File.SetAttributes(destY, FileAttributes.ReadOnly);
             File.SetAttributes(Stand.Active, FileAttributes.ReadOnly);
             try
             {
                 using (new FileStream(System.IO.Path.Combine(folderL, "l1.dgn"), FileMode.Open, FileAccess.Read, FileShare.None))
                 {
-                    Stand.Answer(() => Click("btn_Merge"), Stand.Click("Yes"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"));
+                    output = Merge(Stand.Click("Yes"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"), Stand.Click("OK"));
                 }
             }
             finally
             {
-                Console.SetOut(console);
                 File.SetAttributes(destY, FileAttributes.Normal);
                 File.SetAttributes(Stand.Active, FileAttributes.Normal);
             }
             Assert.Equal(new[] { "x", "l2" }, File.ReadAllLines(destX));
             Assert.Equal(new[] { "y" }, File.ReadAllLines(destY));
             Assert.Equal(active, File.ReadAllText(Stand.Active));
-            string[] finished = output.ToString().Split('\n').Where(line => line.Contains("finished!")).ToArray();
+            string[] finished = output.Split('\n').Where(line => line.Contains("finished!")).ToArray();
             Assert.Equal(2, finished.Length);
             Assert.Contains("l2.dgn\" to \"" + destX, finished[0]);
         }
