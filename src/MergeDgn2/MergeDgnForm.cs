@@ -246,14 +246,14 @@ namespace MergeDgn2
             }
         }
         /****************************************************************
-         * 方法名：NoModalForm_Load
+         * 方法名：MergeDgnForm_Load
          * 功　能：窗口load事件 响应记录窗口大小
          * 参　数：sender
          * e
          * 返回值：无
         *****************************************************************/
 
-        private void NoModalForm_Load(object sender, EventArgs e)
+        private void MergeDgnForm_Load(object sender, EventArgs e)
         {
             X = this.Width;
             Y = this.Height;
@@ -264,7 +264,7 @@ namespace MergeDgn2
         }
                
         /**************************************************************
-         * 方法名：NoModalForm_Resize
+         * 方法名：MergeDgnForm_Resize
          * 功　能：窗体Resize事件响应
          * 参　数：sender
          * 		　e
@@ -272,7 +272,7 @@ namespace MergeDgn2
         ***************************************************************/
         float newx ;
         float newy;
-        private void NoModalForm_Resize(object sender, EventArgs e)
+        private void MergeDgnForm_Resize(object sender, EventArgs e)
         {
             newx = (this.Width) / X;
             newy = (this.Height) / Y;
@@ -944,8 +944,8 @@ namespace MergeDgn2
             this.Controls.Add(this.btn_AddPath);
             this.Name = "MergeDgnForm";
             this.Text = "Merge Dgn (version V8i.1.0)";
-            this.Load += new System.EventHandler(this.NoModalForm_Load);
-            this.Resize += new System.EventHandler(this.NoModalForm_Resize);
+            this.Load += new System.EventHandler(this.MergeDgnForm_Load);
+            this.Resize += new System.EventHandler(this.MergeDgnForm_Resize);
             ((System.ComponentModel.ISupportInitialize)(this.dgv_pathDestDgnFile)).EndInit();
             this.ResumeLayout(false);
 
