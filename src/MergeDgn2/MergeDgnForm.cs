@@ -619,12 +619,12 @@ namespace MergeDgn2
 
         }
         /**************************************************************
-        * 方法名： button1_Click
+        * 方法名： btn_removeAllPaths_Click
         * 功    能：Event Handler
         * 参    数：sender, e
         * 返 回 值：无
        ***************************************************************/
-        private void button1_Click(object sender, EventArgs e)
+        private void btn_removeAllPaths_Click(object sender, EventArgs e)
         {
             dgv_pathDestDgnFile.Rows.Clear();
             listComboboxPreSelIndex.Clear();
@@ -823,7 +823,7 @@ namespace MergeDgn2
         private System.Windows.Forms.Button btn_Merge;
         private System.Windows.Forms.Button btn_Close;
         private System.Windows.Forms.Button btn_removePath;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button btn_removeAllPaths;
         private System.Windows.Forms.DataGridView dgv_pathDestDgnFile;
         private System.Windows.Forms.DataGridViewTextBoxColumn Path;
         private System.Windows.Forms.DataGridViewComboBoxColumn DestinationDgnFile;
@@ -840,7 +840,7 @@ namespace MergeDgn2
             this.btn_Merge = new System.Windows.Forms.Button();
             this.btn_Close = new System.Windows.Forms.Button();
             this.btn_removePath = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btn_removeAllPaths = new System.Windows.Forms.Button();
             this.dgv_pathDestDgnFile = new System.Windows.Forms.DataGridView();
             this.Path = new System.Windows.Forms.DataGridViewTextBoxColumn();
             this.DestinationDgnFile = new System.Windows.Forms.DataGridViewComboBoxColumn();
@@ -887,15 +887,15 @@ namespace MergeDgn2
             this.btn_removePath.UseVisualStyleBackColor = true;
             this.btn_removePath.Click += new System.EventHandler(this.btn_removePath_Click);
             // 
-            // button1
+            // btn_removeAllPaths
             // 
-            this.button1.Location = new System.Drawing.Point(460, 369);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(114, 23);
-            this.button1.TabIndex = 5;
-            this.button1.Text = "Delete all lines";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btn_removeAllPaths.Location = new System.Drawing.Point(460, 369);
+            this.btn_removeAllPaths.Name = "btn_removeAllPaths";
+            this.btn_removeAllPaths.Size = new System.Drawing.Size(114, 23);
+            this.btn_removeAllPaths.TabIndex = 5;
+            this.btn_removeAllPaths.Text = "Delete all lines";
+            this.btn_removeAllPaths.UseVisualStyleBackColor = true;
+            this.btn_removeAllPaths.Click += new System.EventHandler(this.btn_removeAllPaths_Click);
             // 
             // dgv_pathDestDgnFile
             // 
@@ -937,7 +937,7 @@ namespace MergeDgn2
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(592, 458);
             this.Controls.Add(this.dgv_pathDestDgnFile);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btn_removeAllPaths);
             this.Controls.Add(this.btn_removePath);
             this.Controls.Add(this.btn_Close);
             this.Controls.Add(this.btn_Merge);

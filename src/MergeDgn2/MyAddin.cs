@@ -299,7 +299,7 @@ namespace MergeDgn2
         /// <summary>
         /// Empties the list in memory only; the saved file changes only when Close is pressed.
         /// </summary>
-        private void button1_Click(object sender, EventArgs e)
+        private void btn_removeAllPaths_Click(object sender, EventArgs e)
         {
             lb_mergeFileFolder.Items.Clear();
         }

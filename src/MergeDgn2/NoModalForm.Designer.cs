@@ -12,7 +12,7 @@ namespace MergeDgn2
         private System.Windows.Forms.Button btn_Merge;
         private System.Windows.Forms.Button btn_Close;
         private System.Windows.Forms.Button btn_removePath;
-        private System.Windows.Forms.Button button1;
+        private System.Windows.Forms.Button btn_removeAllPaths;
 
         /// <summary> 
         /// Required designer variable.
@@ -45,7 +45,7 @@ namespace MergeDgn2
             this.btn_Merge = new System.Windows.Forms.Button();
             this.btn_Close = new System.Windows.Forms.Button();
             this.btn_removePath = new System.Windows.Forms.Button();
-            this.button1 = new System.Windows.Forms.Button();
+            this.btn_removeAllPaths = new System.Windows.Forms.Button();
             this.SuspendLayout();
             // 
             // lb_mergeFileFolder
@@ -97,22 +97,22 @@ namespace MergeDgn2
             this.btn_removePath.UseVisualStyleBackColor = true;
             this.btn_removePath.Click += new System.EventHandler(this.btn_removePath_Click);
             // 
-            // button1
+            // btn_removeAllPaths
             // 
-            this.button1.Location = new System.Drawing.Point(315, 198);
-            this.button1.Name = "button1";
-            this.button1.Size = new System.Drawing.Size(114, 23);
-            this.button1.TabIndex = 5;
-            this.button1.Text = "Delete all paths";
-            this.button1.UseVisualStyleBackColor = true;
-            this.button1.Click += new System.EventHandler(this.button1_Click);
+            this.btn_removeAllPaths.Location = new System.Drawing.Point(315, 198);
+            this.btn_removeAllPaths.Name = "btn_removeAllPaths";
+            this.btn_removeAllPaths.Size = new System.Drawing.Size(114, 23);
+            this.btn_removeAllPaths.TabIndex = 5;
+            this.btn_removeAllPaths.Text = "Delete all paths";
+            this.btn_removeAllPaths.UseVisualStyleBackColor = true;
+            this.btn_removeAllPaths.Click += new System.EventHandler(this.btn_removeAllPaths_Click);
             // 
             // NoModalForm
             // 
             this.AutoScaleDimensions = new System.Drawing.SizeF(8F, 16F);
             this.AutoScaleMode = System.Windows.Forms.AutoScaleMode.Font;
             this.ClientSize = new System.Drawing.Size(442, 279);
-            this.Controls.Add(this.button1);
+            this.Controls.Add(this.btn_removeAllPaths);
             this.Controls.Add(this.btn_removePath);
             this.Controls.Add(this.btn_Close);
             this.Controls.Add(this.btn_Merge);

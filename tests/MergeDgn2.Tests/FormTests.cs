@@ -151,7 +151,7 @@ namespace MergeDgn2.Tests
         public void Delete_all_lines_empties_the_grid_and_then_no_line_can_be_deleted()
         {
             Open("A," + destX, "B," + destX);
-            Click("button1");
+            Click("btn_removeAllPaths");
             Assert.Empty(Rows());
             var texts = Stand.Answer(() => Click("btn_removePath"), Stand.Click("OK"));
             Assert.Equal(new[] { "Please select a line to delete." }, texts);
