@@ -19,7 +19,7 @@ namespace MergeDgn2
     {
         /// <summary>
         /// MicroStation creates the add-in through this constructor, and s_addin must be set here
-        /// because MyNoModelForm attaches the form to it.
+        /// because MyMergeDgnForm and MyNoModalForm attach their forms to it.
         /// </summary>
         private MyAddin (IntPtr mdlDesc) : base (mdlDesc)
         {
@@ -42,21 +42,21 @@ namespace MergeDgn2
         /// Lazily creates the single form and attaches it. Closing only hides the form, so later
         /// calls return the same window with its folder list intact.
         /// </summary>
-        public static NoModalForm MyNoModelForm
+        public static NoModalForm MyNoModalForm
         {
             get
             {
-                if (myNoModelForm == null)
+                if (myNoModalForm == null)
                 {
 
-                    myNoModelForm = new NoModalForm();
-                    myNoModelForm.AttachAsTopLevelForm(MyAddin.s_addin, false);
+                    myNoModalForm = new NoModalForm();
+                    myNoModalForm.AttachAsTopLevelForm(MyAddin.s_addin, false);
                 }
-                return NoModalForm.myNoModelForm;
+                return NoModalForm.myNoModalForm;
             }
         }
 
-        private static NoModalForm myNoModelForm = null;
+        private static NoModalForm myNoModalForm = null;
 
         /// <summary>
         /// Holds the path of the file that stores the chosen folders, one per line, in the TEMP
@@ -269,7 +269,7 @@ namespace MergeDgn2
             catch (Exception)
             { }
             // Hides rather than closes the form, so the shared instance survives for the next
-            // MyNoModelForm call.
+            // MyNoModalForm call.
             this.Hide();
         }
 
