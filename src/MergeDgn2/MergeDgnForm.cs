@@ -416,17 +416,17 @@ namespace MergeDgn2
                     continue;
                 }
                 //search and store the full name string of all dgn files under the path
-                string[] dngFileArr = Directory.GetFiles(pathDGNsstr, "*.dgn");
+                string[] dgnFileArr = Directory.GetFiles(pathDGNsstr, "*.dgn");
 
                 //all dgn files need to be  copy to target files in the dgv
-                for (int dgnFileIndex = 0; dgnFileIndex < dngFileArr.Length; dgnFileIndex++)
+                for (int dgnFileIndex = 0; dgnFileIndex < dgnFileArr.Length; dgnFileIndex++)
                 {
                     //copy all elements to target files; a failure has been shown already
-                    if (!CopyElementBetweenDgnFile(dngFileArr[dgnFileIndex], targetFilesstr))
+                    if (!CopyElementBetweenDgnFile(dgnFileArr[dgnFileIndex], targetFilesstr))
                     {
                         continue;
                     }
-                    mes = string.Format("Merging \"{0}\" to \"{1}\" finished!", dngFileArr[dgnFileIndex], targetFilesstr);
+                    mes = string.Format("Merging \"{0}\" to \"{1}\" finished!", dgnFileArr[dgnFileIndex], targetFilesstr);
                     MsApp.MessageCenter.AddMessage(mes, mes, MsdMessageCenterPriority.msdMessageCenterPriorityInfo, false);
                 }
             }
@@ -527,12 +527,12 @@ namespace MergeDgn2
         public static bool CopyElementToCurDgnFile(String sourceFileFullName)
         {
             bool merged = true;
-            DesignFile sourceDgnFileApp = null;
+            DesignFile sourceDgnFile = null;
             try
             {
-                sourceDgnFileApp = MsApp.OpenDesignFileForProgram(sourceFileFullName, false);
+                sourceDgnFile = MsApp.OpenDesignFileForProgram(sourceFileFullName, false);
                 ElementScanCriteria sourceElemScanCriteria = new ElementScanCriteriaClass();
-                ElementEnumerator sourceElements = sourceDgnFileApp.DefaultModelReference.GraphicalElementCache.Scan(sourceElemScanCriteria);
+                ElementEnumerator sourceElements = sourceDgnFile.DefaultModelReference.GraphicalElementCache.Scan(sourceElemScanCriteria);
                 Element[] sourceElementArr = sourceElements.BuildArrayFromContents();
                 for (int sourceElementIndex = 0; sourceElementIndex < sourceElementArr.Length; sourceElementIndex++)
                 {
@@ -558,9 +558,9 @@ namespace MergeDgn2
             //close file
             try
             {
-                if (sourceDgnFileApp != null)
+                if (sourceDgnFile != null)
                 {
-                    sourceDgnFileApp.Close();
+                    sourceDgnFile.Close();
                 }
             }
             catch (Exception ex)
@@ -585,8 +585,7 @@ namespace MergeDgn2
                 {
                     string pathStr = dgv_pathDestDgnFile.Rows[lineIndex].Cells[0].Value.ToString();
                     string valueStr = dgv_pathDestDgnFile.Rows[lineIndex].Cells[1].Value.ToString();
-                    string vpStr = pathStr + "," + valueStr;
-                    recdPath.WriteLine(vpStr);
+                    recdPath.WriteLine(pathStr + "," + valueStr);
                 }
             }
             catch (Exception ex)

@@ -151,17 +151,16 @@ namespace MergeDgn2
 
         private void btn_AddPath_Click(object sender, EventArgs e)
         {
-            System.Windows.Forms.FolderBrowserDialog sc = new FolderBrowserDialog();
-            sc.Description = "Please choose file folder.";
+            System.Windows.Forms.FolderBrowserDialog folderBrowserDialogPathSel = new FolderBrowserDialog();
+            folderBrowserDialogPathSel.Description = "Please choose file folder.";
             // When a folder is selected, the browser starts at that folder.
             if (lb_mergeFileFolder.SelectedIndex != -1)
             {
-                string selItem = lb_mergeFileFolder.SelectedItem.ToString();
-                sc.SelectedPath = selItem;
+                folderBrowserDialogPathSel.SelectedPath = lb_mergeFileFolder.SelectedItem.ToString();
             }
-            if (sc.ShowDialog() == DialogResult.OK)
+            if (folderBrowserDialogPathSel.ShowDialog() == DialogResult.OK)
             {
-                string sPath = sc.SelectedPath;
+                string sPath = folderBrowserDialogPathSel.SelectedPath;
                 // The duplicate check compares exact strings, so the same folder in different
                 // letter case is added again.
                 if (!lb_mergeFileFolder.Items.Contains(sPath))
@@ -256,15 +255,14 @@ namespace MergeDgn2
         {
             // Overwrites the saved file with the current list. An empty list leaves an empty file,
             // which loads as no folders.
-            System.IO.StreamWriter sr = new System.IO.StreamWriter(PathSelTxtFullName);
+            System.IO.StreamWriter sw = new System.IO.StreamWriter(PathSelTxtFullName);
             try
             {
                 for (int i = 0; i < lb_mergeFileFolder.Items.Count; i++)
                 {
-                    string sPath = lb_mergeFileFolder.Items[i].ToString();
-                    sr.WriteLine(sPath);
+                    sw.WriteLine(lb_mergeFileFolder.Items[i].ToString());
                 }
-                sr.Close();
+                sw.Close();
             }
             catch (Exception)
             { }
