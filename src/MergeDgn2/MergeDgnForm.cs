@@ -127,7 +127,7 @@ namespace MergeDgn2
             base.ControlBox = false;
 
             //create three new objects
-            pathDestDgnFileList = default(Pair<string, string>);
+            pathDestDgnFileList = null;
             listUserSelDestDgnFile = new List<Pair<string, string>>();
             listDgvComboxCellItem = new List<string>();
             {
@@ -232,10 +232,10 @@ namespace MergeDgn2
                 //if the control needed to be edited is DataGridview
                 if (con.Name == "dgv_pathDestDgnFile")
                 {
-                    a = Convert.ToSingle(dgvColumnWidth1) * newx;
+                    a = dgvColumnWidth1 * newx;
                     ifFormResize = true;
                     Path.Width = (int)(a);
-                    a = Convert.ToSingle(dgvColumnWidth2) * newx;
+                    a = dgvColumnWidth2 * newx;
                     ifFormResize = true;
                     DestinationDgnFile.Width = (int)(a);
                 }
@@ -290,8 +290,8 @@ namespace MergeDgn2
         {
             if (!ifFormResize)
             {
-                dgvColumnWidth1 = (int)(Convert.ToSingle(Path.Width) / newx);
-                dgvColumnWidth2 = (int)(Convert.ToSingle(DestinationDgnFile.Width) / newx);
+                dgvColumnWidth1 = (int)(Path.Width / newx);
+                dgvColumnWidth2 = (int)(DestinationDgnFile.Width / newx);
             }
         }
         /**************************************************************
