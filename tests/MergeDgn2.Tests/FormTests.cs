@@ -6,7 +6,7 @@ using Xunit;
 
 namespace MergeDgn2.Tests
 {
-    // The Merge Dgn window's jobs, through its buttons and grid as a user works them.
+    // What the Merge Dgn window does, through its buttons and grid as a user works them.
     public class FormTests : IDisposable
     {
         private const string Warning = "Combination has been selected!";
