@@ -10,7 +10,7 @@ namespace MergeDgn2.Tests
     public class FormTests : IDisposable
     {
         private const string Warning = "Combination has been selected!";
-        private readonly string folderA = System.IO.Path.GetDirectoryName(Stand.Make("form/A/a1.dgn", "a1"));
+        private readonly string folderA = System.IO.Path.GetDirectoryName(Stand.Make("form/A/a1.dgn", "a1", "# level table"));
         private readonly string destX = Stand.Make("form/X.dgn", "x");
         private readonly string destY = Stand.Make("form/Y.dgn", "y");
         private MergeDgnForm form;

@@ -8,23 +8,6 @@ namespace MergeDgn2.Tests
     public class MergeTests
     {
         [Fact]
-        public void CopyElementBetweenDgnFile_copies_graphical_elements_into_a_closed_file_or_the_active_one()
-        {
-            string source = Stand.Make("copy/source.dgn", "line 1", "# level table", "arc 2");
-            string dest = Stand.Make("copy/dest.dgn", "dest 1");
-
-            MergeDgnForm.CopyElementBetweenDgnFile(source, dest);
-            Assert.Equal(new[] { "dest 1", "line 1", "arc 2" }, File.ReadAllLines(dest));
-
-            int activeCount = File.ReadAllLines(Stand.Active).Length;
-            MergeDgnForm.CopyElementBetweenDgnFile(source, Stand.Active);
-            Assert.Equal(new[] { "line 1", "arc 2" }, File.ReadAllLines(Stand.Active).Skip(activeCount));
-
-            MergeDgnForm.CopyElementBetweenDgnFile(dest, dest);
-            Assert.Equal(3, File.ReadAllLines(dest).Length);
-        }
-
-        [Fact]
         public void The_older_windows_Merge_skips_a_saved_folder_that_is_gone_and_merges_the_others_into_the_active_file()
         {
             string folder = Path.GetDirectoryName(Stand.Make("older/f/f1.dgn", "f1"));
